@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ChallengePrefabs
+{
+	public static void Register()
+	{
+	}
+}

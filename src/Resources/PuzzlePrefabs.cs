@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class PuzzlePrefabs
+{
+	public static void Register()
+	{
+	}
+}

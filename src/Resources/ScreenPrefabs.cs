@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ScreenPrefabs
+{
+	public static void Register()
+	{
+	}
+}
