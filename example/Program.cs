@@ -41,11 +41,23 @@ public static class GameScene
 
 	/// <summary>
 	/// One typed line: "OBJECT MESSAGE [ARGUMENT]" sends the message as NGUI's input would,
-	/// "key NAME" presses a key for one frame. An argument "x,y" is a drag in pixels.
+	/// "key NAME" presses a key for one frame. An argument "x,y" is a drag in pixels. Several
+	/// commands on a line, split by ';', are one frame apart (a double tap).
 	/// </summary>
 	public static void HandleLine(string line)
 	{
-		string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		string[] commands = line.Split(';');
+		for(int i = 0; i < commands.Length; i++)
+		{
+			if(i > 0)
+				Engine.Step();
+			HandleCommand(commands[i]);
+		}
+	}
+
+	static void HandleCommand(string command)
+	{
+		string[] words = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if(words.Length < 2)
 			return;
 		if(words[0] == "key")
