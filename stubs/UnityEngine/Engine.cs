@@ -464,7 +464,7 @@ namespace UnityEngine
                 copy = list;
                 return true;
             }
-            if ((value.GetType().Attributes & TypeAttributes.Serializable) != 0 && !(value is Delegate))
+            if (value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
             {
                 copy = Activator.CreateInstance(value.GetType(), true);
                 CopyFields(value, copy, value.GetType(), map);
