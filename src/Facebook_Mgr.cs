@@ -541,5 +541,16 @@ public class Facebook_Mgr : MonoBehaviour
 
     void CallFBFeed()
     {
+        System.Uri link = string.IsNullOrEmpty(m_link) ? null : new System.Uri(m_link);
+        System.Uri picture = string.IsNullOrEmpty(m_picture) ? null : new System.Uri(m_picture);
+        FB.FeedShare(FeedToId, link, m_linkName, m_linkCaption, m_linkDescription, picture, FeedMediaSource, FeedCallback);
+    }
+
+    void FeedCallback(IShareResult result)
+    {
+        if (PrintDebugOutput)
+        {
+            Debug.Log("Feed Callback: " + (result.Error ?? result.RawResult));
+        }
     }
 }

@@ -135,6 +135,7 @@ public class PaymentSystem : MonoBehaviour, IStoreListener
 
 	public static void ResetFullGame()
 	{
+		Player.SetFullGame(false);
 	}
 	
 	// --------------------------------------------------------------------------------------
