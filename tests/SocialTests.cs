@@ -94,9 +94,9 @@ public class SocialTests : GameTest
 		Player.AddChallengeModeXP(30);
 		Assert.Equal((60, 60), (FB.StandInGetScore("10001"), Player.GetPlayerChallengeModeXP()));
 
-		// a higher score on the leaderboard is taken, without showing it as gain
-		Leaderboard_Mgr.SetScore("10001", 500);
-		Player.GetInstance().CheckLocalScoreAgainstLeaderboard();
+		// a higher score posted from another device is taken, without showing it as gain
+		FB.API("/me/scores", HttpMethod.POST, null, new System.Collections.Generic.Dictionary<string, string> { { "score", "500" } });
+		Player.AddChallengeModeXP(30);
 		Assert.Equal((500, 500), (Player.GetPlayerChallengeModeXP(), Player.GetPlayerChallengeModePreviousXP()));
 	}
 

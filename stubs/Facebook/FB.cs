@@ -256,7 +256,8 @@ namespace Facebook.Unity
                 {
                     return Failure("Missing or bad form field \"score\".");
                 }
-                me.Score = score;
+                // The leaderboard keeps the best score posted, from this device or another.
+                me.Score = System.Math.Max(me.Score, score);
                 return Success(new Dictionary<string, object> { { "success", true } });
             }
             return Failure("Unsupported request: " + method + " " + query);
