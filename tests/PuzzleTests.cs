@@ -35,7 +35,7 @@ public class PuzzleTests : GameTest
 		Assert.Equal("10000BAUBEBUsEs****UBEL", Player.m_LevelString);
 
 		Type("Block0 OnPress True;Block0 OnDrag 0,-40;Block0 OnDragEnd");	//short of a quarter: back, no move
-		Assert.Equal(Find<MagicLockPuzzle>("Slot0").transform.position, BlockAt(0).transform.position);
+		Assert.Equal(GameObject.Find("Slot0").transform.position, BlockAt(0).transform.position);
 		Type("Block1 OnPress True;Block1 OnPress True");					//a double tap rotates
 		Assert.Equal("RsEs", BlockAt(1).GetBlockAsString());
 		Assert.Equal(180f, BlockAt(1).transform.localEulerAngles.z);
@@ -75,8 +75,8 @@ public class PuzzleTests : GameTest
 		string[,] cases =
 		{
 			{ "10000BA****UEEEULEEUEEE", "solvable in 0 moves" },
-			{ "10000BAULEE****UEEEUEEE", "solvable in 1 moves" },
-			{ "10000BA****UEEERREEUEEE", "solvable in 1 moves" },	//rotation only
+			{ "10000BAULEEUEEE****UEEE", "solvable in 1 moves" },
+			{ "10000BA****UEEEUEERUEEE", "solvable in 1 moves" },	//rotation only
 			{ "10000BAUEEE****UEEEUREE", "unsolvable" },
 		};
 		for(int i = 0; i < cases.GetLength(0); i++)
