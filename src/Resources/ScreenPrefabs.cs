@@ -13,41 +13,15 @@ public static class ScreenPrefabs
 		Prefabs.RegisterScreen("Screen_PurchaseFullGame", Purchase);
 		Prefabs.RegisterScreen("Screen_MoreGames", delegate() { return Prefabs.NewScreen<GameScreen>("Screen_MoreGames", ScreenSystem.ScreenId.Main).gameObject; }, false);
 
-		Resources.RegisterPrefab("UIElements/QuitWindow", delegate()
-		{
-			QuitWindow w = new GameObject("QuitWindow").AddComponent<QuitWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
-			return w.gameObject;
-		});
-		Resources.RegisterPrefab("UIElements/RateWindow", delegate()
-		{
-			RateWindow w = new GameObject("RateWindow").AddComponent<RateWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
-			return w.gameObject;
-		});
-		Resources.RegisterPrefab("UIElements/AnalyticsWindow", delegate()
-		{
-			AnalyticsWindow w = new GameObject("AnalyticsWindow").AddComponent<AnalyticsWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
-			return w.gameObject;
-		});
-		Resources.RegisterPrefab("UIElements/RestorePurchaseWindow", delegate()
-		{
-			RestorePurchaseWindow w = new GameObject("RestorePurchaseWindow").AddComponent<RestorePurchaseWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
-			return w.gameObject;
-		});
+		RegisterWindow<QuitWindow>();
+		RegisterWindow<RateWindow>();
+		RegisterWindow<AnalyticsWindow>();
+		RegisterWindow<RestorePurchaseWindow>();
+		RegisterWindow<ChallengeWelcomeWindow>();
 		Resources.RegisterPrefab("UIElements/ThankYouWindow", delegate()
 		{
-			ThankYouWindow w = new GameObject("ThankYouWindow").AddComponent<ThankYouWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
+			ThankYouWindow w = NewWindow<ThankYouWindow>();
 			w.m_LogoTexture = Prefabs.Child<UITexture>(w.m_TweenOutWindow.gameObject, "Logo");
-			return w.gameObject;
-		});
-		Resources.RegisterPrefab("UIElements/ChallengeWelcomeWindow", delegate()
-		{
-			ChallengeWelcomeWindow w = new GameObject("ChallengeWelcomeWindow").AddComponent<ChallengeWelcomeWindow>();
-			WindowParts(w, out w.m_TweenOutDarkLayer, out w.m_TweenOutWindow, out w.m_WhooshSFX);
 			return w.gameObject;
 		});
 
@@ -55,22 +29,32 @@ public static class ScreenPrefabs
 		Resources.RegisterPrefab("UIElements/LevelButton", NewLevelButton);
 	}
 
-	/// <summary>
-	/// A window's dark layer, whose fade-out ends in TweenOutDarkLayerDone, its sliding window
-	/// and its whoosh.
-	/// </summary>
-	static void WindowParts(MonoBehaviour window, out TweenAlpha darkLayer, out TweenPosition slide, out UIPlaySound whoosh)
+	static void RegisterWindow<T>() where T : MonoBehaviour
 	{
+		Resources.RegisterPrefab("UIElements/" + typeof(T).Name, delegate() { return NewWindow<T>().gameObject; });
+	}
+
+	/// <summary>
+	/// A window with its dark layer, whose fade-out ends in TweenOutDarkLayerDone, its sliding
+	/// window and its whoosh, set in the fields that every window script has.
+	/// </summary>
+	static T NewWindow<T>() where T : MonoBehaviour
+	{
+		T window = new GameObject(typeof(T).Name).AddComponent<T>();
+
 		GameObject dark = Prefabs.Child(window.gameObject, "DarkLayer");
 		dark.AddComponent<UISprite>();
-		darkLayer = Prefabs.Tween<TweenAlpha>(dark, 0.3f);
+		TweenAlpha darkLayer = Prefabs.Tween<TweenAlpha>(dark, 0.3f);
 		darkLayer.to = 0f;
 		darkLayer.onFinished.Add(new EventDelegate(window, "TweenOutDarkLayerDone"));
 
-		slide = Prefabs.Tween<TweenPosition>(Prefabs.Child(window.gameObject, "Window"), 0.3f);
+		TweenPosition slide = Prefabs.Tween<TweenPosition>(Prefabs.Child(window.gameObject, "Window"), 0.3f);
 		slide.to = new Vector3(0, 1500, 0);
 
-		whoosh = window.gameObject.AddComponent<UIPlaySound>();
+		typeof(T).GetField("m_TweenOutDarkLayer").SetValue(window, darkLayer);
+		typeof(T).GetField("m_TweenOutWindow").SetValue(window, slide);
+		typeof(T).GetField("m_WhooshSFX").SetValue(window, window.gameObject.AddComponent<UIPlaySound>());
+		return window;
 	}
 
 	static GameObject MainMenu()

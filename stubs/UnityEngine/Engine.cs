@@ -290,7 +290,7 @@ namespace UnityEngine
                     return m.Invoke(target, null);
                 Type type = parameters[0].ParameterType;
                 if (value != null && !type.IsInstanceOfType(value) && value is IConvertible)
-                    value = Convert.ChangeType(value, type.IsEnum ? typeof(int) : type, System.Globalization.CultureInfo.InvariantCulture);
+                    value = type.IsEnum ? Enum.Parse(type, value.ToString(), true) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
                 return m.Invoke(target, new object[] { value });
             }
             catch (TargetInvocationException e)

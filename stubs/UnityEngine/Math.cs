@@ -97,7 +97,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
     }
 
     public static class Random

@@ -264,7 +264,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -290,11 +290,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return m_Children[index];
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
         }
 
         /// <summary>Keeps the world position and rotation.</summary>

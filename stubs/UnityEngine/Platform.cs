@@ -173,7 +173,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1280;
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     public class Gyroscope
     {
