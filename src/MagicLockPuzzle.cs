@@ -28,6 +28,7 @@ public class MagicLockPuzzle : GameScreen
 	private int m_EmptySlot = 0;
 	private int m_MoveCount = 0;
 	private bool m_Solved = false;
+	private ScreenSystem.ScreenId m_NextScreen;
 
 	public override void Open()
 	{
@@ -59,11 +60,6 @@ public class MagicLockPuzzle : GameScreen
 	static bool IsChallenge()
 	{
 		return Player.GetLevelNr() == -1;
-	}
-
-	public int GetMoveCount()
-	{
-		return m_MoveCount;
 	}
 
 	Level GetLevel(string chapterID, int levelNr)
@@ -332,8 +328,6 @@ public class MagicLockPuzzle : GameScreen
 		else
 			GoToNextScreen();
 	}
-
-	private ScreenSystem.ScreenId m_NextScreen;
 
 	void GoToNextScreen()
 	{
