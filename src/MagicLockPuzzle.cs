@@ -345,7 +345,8 @@ public class MagicLockPuzzle : GameScreen
 
 	/// <summary>
 	/// A solved board (empty slot 0, random blocks, pins that fit their rows), shuffled by random
-	/// moves of the empty slot and flips; made again when the solver finds it unsolvable or solved.
+	/// moves of the empty slot and flips; made again until it has a pin and the solver finds it
+	/// solvable in one or more moves.
 	/// </summary>
 	public DifficultySettings.SDifficulty GenerateChallengePuzzle(DifficultySettings.SDifficulty settings)
 	{
@@ -353,16 +354,15 @@ public class MagicLockPuzzle : GameScreen
 		puzzle.m_Rows = settings.m_Rows;
 		puzzle.m_AdProbability = settings.m_AdProbability;
 
-		for(int attempt = 0; attempt < 5; attempt++)
+		while(true)
 		{
 			puzzle.m_LevelString = GeneratePuzzleString(settings);
 
 			int moveCount;
 			m_Solver.FindBestSolutionForPuzzle(puzzle.m_LevelString, out moveCount);
 			if(moveCount > 0 && LETTERLOOKUP.IndexOf(puzzle.m_LevelString[5]) > 0)
-				break;
+				return puzzle;
 		}
-		return puzzle;
 	}
 
 	string GeneratePuzzleString(DifficultySettings.SDifficulty settings)

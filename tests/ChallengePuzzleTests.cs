@@ -46,7 +46,7 @@ public class ChallengePuzzleTests : GameTest
 		PuzzleSolver solver = GameScene.BuildSolver();
 		foreach(DifficultySettings.SDifficulty entry in puzzle.m_ChallengeDifficulties)
 		{
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < 100; i++)
 			{
 				string level = puzzle.GenerateChallengePuzzle(entry).m_LevelString;
 				int pins = MagicLockPuzzle.LETTERLOOKUP.IndexOf(level[5]);

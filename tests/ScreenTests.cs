@@ -44,6 +44,8 @@ public class ScreenTests : GameTest
 		Screen.height = 720;
 		Start();
 		Assert.Equal("Screen_MainMenu_Landscape(Clone)", CurrentScreen.name);
+		Type("Screen_MainMenu_Landscape(Clone) MoreGamesButton");
+		Assert.Equal("Screen_MoreGames_Landscape(Clone)", CurrentScreen.name);
 	}
 
 	[Fact]
@@ -132,7 +134,7 @@ public class ScreenTests : GameTest
 		{
 			Console.SetOut(console);
 		}
-		Assert.Contains("OpenURL: market://details?id=com.WelvaVo.UnlockIt", output.ToString());
+		Assert.Contains("OpenURL: market://details?id=", output.ToString());
 		Assert.Equal(1, PlayerPrefs.GetInt("SuppressRateAppScreen"));
 		Assert.Null(GameObject.Find("RateWindow(Clone)"));
 

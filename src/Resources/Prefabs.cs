@@ -17,11 +17,10 @@ public static class Prefabs
 	/// <summary>
 	/// A screen prefab and its _Landscape twin, built by the same code.
 	/// </summary>
-	public static void RegisterScreen(string name, Func<GameObject> build, bool landscape = true)
+	public static void RegisterScreen(string name, Func<GameObject> build)
 	{
 		Resources.RegisterPrefab("UIScreens/" + name, build);
-		if(landscape)
-			Resources.RegisterPrefab("UIScreens/" + name + "_Landscape", build);
+		Resources.RegisterPrefab("UIScreens/" + name + "_Landscape", build);
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ public static class ScreenPrefabs
 		Prefabs.RegisterScreen("Screen_Chapters", Chapters);
 		Prefabs.RegisterScreen("Screen_Levels", Levels);
 		Prefabs.RegisterScreen("Screen_PurchaseFullGame", Purchase);
-		Prefabs.RegisterScreen("Screen_MoreGames", delegate() { return Prefabs.NewScreen<GameScreen>("Screen_MoreGames", ScreenSystem.ScreenId.Main).gameObject; }, false);
+		Prefabs.RegisterScreen("Screen_MoreGames", delegate() { return Prefabs.NewScreen<GameScreen>("Screen_MoreGames", ScreenSystem.ScreenId.Main).gameObject; });
 
 		RegisterWindow<QuitWindow>();
 		RegisterWindow<RateWindow>();
