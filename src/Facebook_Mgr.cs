@@ -305,9 +305,9 @@ public class Facebook_Mgr : MonoBehaviour
                 Debug.Log("Error Response:\n" + result.Error);
             }
         }
-        else
+        else if (!result.Cancelled)
         {
-            // Any non-error reply counts as granted; this flag is never reset.
+            // A reply with no error that was not cancelled counts as granted; this flag is never reset.
             m_HasPublishRights = true;
         }
     }

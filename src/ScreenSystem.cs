@@ -40,7 +40,7 @@ public class ScreenSystem : MonoBehaviour
 		NewRankScreen	= 6,
 		MoreGamesScreen  = 7,
 		/// <summary>
-		/// None means no unload is pending. MoreGamesScreen has no landscape variant.
+		/// None means no unload is pending.
 		/// </summary>
 		None			= 8,
 	}
@@ -273,6 +273,18 @@ public class ScreenSystem : MonoBehaviour
 		}
 		else
 		{
+			// Kept so that UnloadScreen can unload it once the screen is closed; both variants
+			// of the more-games screen share one field.
+			bool tv = IsTVScreen();
+			if(screen == ScreenId.Main) { if(tv) m_MainScreen_Landscape = ScreenPrefab; else m_MainScreen = ScreenPrefab; }
+			if(screen == ScreenId.ChapterScreen) { if(tv) m_ChapterScreen_Landscape = ScreenPrefab; else m_ChapterScreen = ScreenPrefab; }
+			if(screen == ScreenId.LevelScreen) { if(tv) m_LevelScreen_Landscape = ScreenPrefab; else m_LevelScreen = ScreenPrefab; }
+			if(screen == ScreenId.PuzzleScreen) { if(tv) m_PuzzleScreen_Landscape = ScreenPrefab; else m_PuzzleScreen = ScreenPrefab; }
+			if(screen == ScreenId.ChallengeScreen) { if(tv) m_ChallengeScreen_Landscape = ScreenPrefab; else m_ChallengeScreen = ScreenPrefab; }
+			if(screen == ScreenId.PurchaseScreen) { if(tv) m_PurchaseScreen_Landscape = ScreenPrefab; else m_PurchaseScreen = ScreenPrefab; }
+			if(screen == ScreenId.NewRankScreen) { if(tv) m_NewRankScreen_Landscape = ScreenPrefab; else m_NewRankScreen = ScreenPrefab; }
+			if(screen == ScreenId.MoreGamesScreen) m_MoreGamesScreen = ScreenPrefab;
+
 			//create screen
 			m_CurrentScreen = NGUITools.AddChild(m_UIRoot, ScreenPrefab);
 		}

@@ -70,7 +70,8 @@ public class SoundSystem : MonoBehaviour
                 {
                                 //no music, don't risk changing the track
 
-                                if (!Player.IsMusicEnabled ()) {
+                                // Also while paused: the track is kept for the resume.
+                                if (!Player.IsMusicEnabled () || !m_IsMusicEnabled) {
                                                 m_LastMusic = music;
                                                 if (music != null) {
                                                                 m_LastMusic.volume = 0;
@@ -89,6 +90,7 @@ public class SoundSystem : MonoBehaviour
                                 m_NextMusic = music;
 
                                 m_IsFadingOut = true;
+                                m_IsFadingIn = false;
 
                                 // With nothing playing the timer starts negative, so the next
                                 // Update skips the fade-out and starts the queued track at once.

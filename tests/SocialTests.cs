@@ -31,10 +31,13 @@ public class SocialTests : GameTest
 	{
 		Start();
 		Facebook_Mgr.Login();
-		FB.StandInSetNextLogin(StandInLoginOutcome.Error);
-		Facebook_Mgr.ShareOnFacebook("old", "old", "old", "http://example.com/old", string.Empty);
-		Engine.Run(6f);
-		Assert.Empty(FB.StandInGetPosts("10001"));
+		foreach(StandInLoginOutcome outcome in new[] { StandInLoginOutcome.Error, StandInLoginOutcome.Cancelled })
+		{
+			FB.StandInSetNextLogin(outcome);
+			Facebook_Mgr.ShareOnFacebook("old", "old", "old", "http://example.com/old", string.Empty);
+			Engine.Run(6f);
+			Assert.Empty(FB.StandInGetPosts("10001"));
+		}
 
 		Facebook_Mgr.ShareOnFacebook("Caption", "Description", "Name", "http://example.com/", string.Empty);
 		StandInPost post = Assert.Single(FB.StandInGetPosts("10001"));
