@@ -31,15 +31,15 @@ public class AdSystem : MonoBehaviour {
 		GoogleMobileAd.Init();		
 
 		GoogleMobileAd.OnInterstitialLoaded += HandleOnInterstitialLoaded;
-		GoogleMobileAd.OnInterstitialClosed += OnInterstisialsClosed;
-		GoogleMobileAd.OnInterstitialOpened += OnInterstisialsOpen;
+		GoogleMobileAd.OnInterstitialClosed += HandleOnInterstitialClosed;
+		GoogleMobileAd.OnInterstitialOpened += HandleOnInterstitialOpened;
 	}
 
 	void OnDestroy()
 	{
 		GoogleMobileAd.OnInterstitialLoaded -= HandleOnInterstitialLoaded;
-		GoogleMobileAd.OnInterstitialClosed -= OnInterstisialsClosed;
-		GoogleMobileAd.OnInterstitialOpened -= OnInterstisialsOpen;
+		GoogleMobileAd.OnInterstitialClosed -= HandleOnInterstitialClosed;
+		GoogleMobileAd.OnInterstitialOpened -= HandleOnInterstitialOpened;
 	}
 
 	/// <summary>
@@ -51,12 +51,12 @@ public class AdSystem : MonoBehaviour {
 		m_InterstitialLoaded = true;
 	}
 
-	void OnInterstisialsOpen()
+	void HandleOnInterstitialOpened()
 	{
 		m_InterstitialLoaded = false;
 	}
 
-	void OnInterstisialsClosed()
+	void HandleOnInterstitialClosed()
 	{
 		OnInterstitialClosed();
 	}

@@ -433,15 +433,15 @@ public class Block : MonoBehaviour
         }
     }
 
-    private GameObject AddObjToRow(string objName, int i)
+    private GameObject AddObjToRow(string objName, int rowIndex)
     {
         // Needs a prefab under Resources/PuzzleElements with this exact name; a missing prefab
         // makes the cast give null, which then fails on the next line.
-        GameObject ro = Instantiate(Resources.Load("PuzzleElements/" + objName)) as GameObject;
-        ro.transform.parent = m_Rows[i].transform;
-        ro.transform.position = m_Rows[i].transform.position;
-        ro.transform.localScale = m_Rows[i].transform.localScale;
-        return ro;
+        GameObject rowObject = Instantiate(Resources.Load("PuzzleElements/" + objName)) as GameObject;
+        rowObject.transform.parent = m_Rows[rowIndex].transform;
+        rowObject.transform.position = m_Rows[rowIndex].transform.position;
+        rowObject.transform.localScale = m_Rows[rowIndex].transform.localScale;
+        return rowObject;
     }
     /// <summary>
     /// A rotation needs two presses within 0.4 s. The first press only records the time; the reset

@@ -31,10 +31,10 @@ public class Logo : MonoBehaviour
 
     public void CheckTitle()
     {
-        int rank = ChallengeScreen.GetTitleIdxLevelForRank(ChallengeScreen.GetRankForXP(Player.GetPlayerChallengeModeXP()));
+        int titleLevel = ChallengeScreen.GetTitleIdxLevelForRank(ChallengeScreen.GetRankForXP(Player.GetPlayerChallengeModeXP()));
 
         // Show the rank particles only for max rank
-        if (rank == 10)
+        if (titleLevel == 10)
         {
             m_MaxRankParticles.gameObject.SetActive(true);
         }

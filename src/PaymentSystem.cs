@@ -97,7 +97,7 @@ public class PaymentSystem : MonoBehaviour, IStoreListener
 	}
 
 
-	public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
 	{
 		if (instance.m_ProductFailPurchasedCallbacks != null)
 		{
@@ -107,7 +107,7 @@ public class PaymentSystem : MonoBehaviour, IStoreListener
 		instance.m_ProductSuccesfullyPurchasedCallbacks = null;
 		instance.m_ProductFailPurchasedCallbacks = null;
 
-		Debug.LogWarning("Purchase failed. Reason: " +  p);
+		Debug.LogWarning("Purchase failed. Reason: " +  failureReason);
 	}
 	
 

@@ -18,8 +18,8 @@ public class Player : MonoBehaviour
     public static string m_ChapterForUnlockedLevel = string.Empty;
 
     private int m_ChallengeModeXP = 0;
-    private int m_ChalleModePreviousXP = -1;
-    private int m_ChalleModeGamesPlayed = 0;
+    private int m_ChallengeModePreviousXP = -1;
+    private int m_ChallengeModeGamesPlayed = 0;
 
     /// <summary>
     /// The last Player constructed becomes the shared Instance. Most static accessors read it, and
@@ -65,7 +65,7 @@ public class Player : MonoBehaviour
     {
         if (Instance != null)
         {
-            return Instance.m_ChalleModePreviousXP;
+            return Instance.m_ChallengeModePreviousXP;
         }
 
         // -1 means "no previous value". ResetPrevChallengeXP uses the same sentinel.
@@ -227,7 +227,7 @@ public class Player : MonoBehaviour
         if (Instance)
         {
             PlayerPrefs.SetInt("ChallengeModeXP", Instance.m_ChallengeModeXP);
-            PlayerPrefs.SetInt("ChallengeModeGamesPlayed", Instance.m_ChalleModeGamesPlayed);
+            PlayerPrefs.SetInt("ChallengeModeGamesPlayed", Instance.m_ChallengeModeGamesPlayed);
         }
 
         PlayerPrefs.Save();
@@ -238,7 +238,7 @@ public class Player : MonoBehaviour
         // Setting previous XP to the same value means no gain is shown. The games-played count is
         // left unchanged.
         m_ChallengeModeXP = challengeModeXP;
-        m_ChalleModePreviousXP = challengeModeXP;
+        m_ChallengeModePreviousXP = challengeModeXP;
         PlayerPrefs.SetInt("ChallengeModeXP", challengeModeXP);
     }
 
@@ -253,7 +253,7 @@ public class Player : MonoBehaviour
             if (leaderboardScore > m_ChallengeModeXP)
             {
                 m_ChallengeModeXP = leaderboardScore;
-                m_ChalleModePreviousXP = leaderboardScore;
+                m_ChallengeModePreviousXP = leaderboardScore;
                 PlayerPrefs.SetInt("ChallengeModeXP", leaderboardScore);
             }
         }
@@ -331,7 +331,7 @@ public class Player : MonoBehaviour
         if (Instance)
         {
             Instance.m_ChallengeModeXP = PlayerPrefs.GetInt("ChallengeModeXP", 0);
-            Instance.m_ChalleModeGamesPlayed = PlayerPrefs.GetInt("ChallengeModeGamesPlayed", 0);
+            Instance.m_ChallengeModeGamesPlayed = PlayerPrefs.GetInt("ChallengeModeGamesPlayed", 0);
         }
     }
 
@@ -592,11 +592,11 @@ public class Player : MonoBehaviour
     {
         // Previous XP is taken before the addition, so the UI can show the change. For example,
         // 120 plus 30 gives previous 120 and current 150.
-        m_ChalleModePreviousXP = m_ChallengeModeXP;
+        m_ChallengeModePreviousXP = m_ChallengeModeXP;
         m_ChallengeModeXP += XP;
-        m_ChalleModeGamesPlayed++;
+        m_ChallengeModeGamesPlayed++;
         PlayerPrefs.SetInt("ChallengeModeXP", m_ChallengeModeXP);
-        PlayerPrefs.SetInt("ChallengeModeGamesPlayed", m_ChalleModeGamesPlayed);
+        PlayerPrefs.SetInt("ChallengeModeGamesPlayed", m_ChallengeModeGamesPlayed);
 
         // set in leaderboard
         if (Facebook_Mgr.IsLoggedIn())
@@ -613,7 +613,7 @@ public class Player : MonoBehaviour
     {
         if (Instance != null)
         {
-            Instance.m_ChalleModePreviousXP = (-1);
+            Instance.m_ChallengeModePreviousXP = (-1);
         }
     }
 }

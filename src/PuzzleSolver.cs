@@ -306,12 +306,12 @@ public class PuzzleSolver : UnityEngine.MonoBehaviour
 		for(int i=0; i<m_temp_RowCount; ++i)
 		{
 			// Row i uses blocks 2i+2 and 2i+3, skipping the top row with the empty space.
-			int leftBlock_y = (i + 1) * 2;
-			int rightBlock_y = (i + 1) * 2 + 1;
+			int leftBlockIndex = (i + 1) * 2;
+			int rightBlockIndex = (i + 1) * 2 + 1;
 			
 			//get block strings
-			string leftBlockStr  = GetBlockFromString(leftBlock_y, ref puzzleString);
-			string rightBlockStr = GetBlockFromString(rightBlock_y, ref puzzleString);
+			string leftBlockStr  = GetBlockFromString(leftBlockIndex, ref puzzleString);
+			string rightBlockStr = GetBlockFromString(rightBlockIndex, ref puzzleString);
 			
 			Block.BlockDefinition leftBlock = new Block.BlockDefinition();
 			Block.BlockDefinition rightBlock = new Block.BlockDefinition();
