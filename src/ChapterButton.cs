@@ -24,7 +24,7 @@ public class ChapterButton : MonoBehaviour {
 		m_ChapterNameLabel.text = Player.GetChapterDisplayName(chapterID);
 		int starCount = Player.GetChapterStarCount(chapterID);
 		m_StarCountLabel.text = (starCount < 10 ? " " : "") + starCount + "/60";
-		m_ProgressBar.value = (float)starCount/60.0f;
+		m_ProgressBar.value = starCount/60.0f;
 		m_Trophy.SetActive(starCount == 60);
 	}
 

@@ -439,7 +439,7 @@ public class Facebook_Mgr : MonoBehaviour
             {
                 IList friends = friendData["data"] as IList;
                 // The count is read once before the loop; a missing "data" list would fail here.
-                for (int count = ((ICollection)friends).Count, offset = 0; offset < count; offset++)
+                for (int count = friends.Count, offset = 0; offset < count; offset++)
                 {
                     IDictionary player = friends[offset] as IDictionary;
                     string playerName = player["name"].ToString();

@@ -414,7 +414,7 @@ public class Player : MonoBehaviour
         SetFullGame(true);
 
         //display thank you window
-        GameObject go = NGUITools.AddChild(ScreenSystem.m_Instance.m_UIRoot.gameObject, UnityEngine.Resources.Load("UIElements/ThankYouWindow") as GameObject);
+        GameObject go = NGUITools.AddChild(ScreenSystem.m_Instance.m_UIRoot.gameObject, Resources.Load("UIElements/ThankYouWindow") as GameObject);
         ThankYouWindow tyw = go.GetComponent<ThankYouWindow>();
         // The window closing leads to the screen queued by SetQueuedScreen. It should be queued
         // before the purchase completes.

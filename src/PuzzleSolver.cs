@@ -5,7 +5,7 @@ using UnityEngine;
 /// string holds the row count digit at index 0, the pin count letter at 5, pin letters from 6, then
 /// 4 characters per block, with "****" for the empty one.
 /// </summary>
-public class PuzzleSolver : UnityEngine.MonoBehaviour
+public class PuzzleSolver : MonoBehaviour
 {
 	public UnityEngine.UI.Text m_Label;
 	public UnityEngine.UI.Text m_Input;
@@ -53,12 +53,10 @@ public class PuzzleSolver : UnityEngine.MonoBehaviour
 	public void FindBestSolutionForPuzzle(string puzzleString, out int minMoveCount)
 	{
 		InitWithPuzzleString(puzzleString);
-		
-		string firstRecursivePuzzleString = puzzleString;
 
 		m_temp_TotalRecursionCounter = 0;
 
-		SolvePuzzleRecursively(firstRecursivePuzzleString, EDirection.eNone, 0);
+		SolvePuzzleRecursively(puzzleString, EDirection.eNone, 0);
 		
 		if(m_minMoveCount == 28)
 		{

@@ -94,7 +94,7 @@ public class ScreenSystem : MonoBehaviour
 	public bool IsTVScreen()
 	{
 		// Width above height picks the landscape prefabs. For example, 1920x1080 gives 1.78.
-		float ratio = (float)Screen.width / (float)Screen.height;
+		float ratio = (float)Screen.width / Screen.height;
 		if (ratio > 1.0f)
 			return true;
 		else
