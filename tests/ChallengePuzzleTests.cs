@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: generated challenge puzzles and the XP they give.</summary>
+/// <summary>Generated challenge puzzles and the XP they give.</summary>
 public class ChallengePuzzleTests : GameTest
 {
 	static MagicLockPuzzle PuzzlePrefab

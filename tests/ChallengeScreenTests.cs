@@ -3,7 +3,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: ranks, the challenge screen and the new rank screen.</summary>
+/// <summary>Ranks, the challenge screen and the new rank screen.</summary>
 public class ChallengeScreenTests : GameTest
 {
 	static void Open(ScreenSystem.ScreenId screen)

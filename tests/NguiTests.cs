@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the NGUI parts of the first commit and Localization.</summary>
+/// <summary>The NGUI parts the game uses, and Localization.</summary>
 public class NguiTests : GameTest
 {
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the puzzle screen, its rules and the solver.</summary>
+/// <summary>The puzzle screen, its rules and the solver.</summary>
 public class PuzzleTests : GameTest
 {
 	/// <summary>Level 1 of Beginner is the given string; it is opened as the level button would.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Issue 4: Facebook, store, ads, leaderboard and analytics through the game's classes.</summary>
+/// <summary>Facebook, store, ads, leaderboard and analytics through the game's classes.</summary>
 public class SocialTests : GameTest
 {
 	[Fact]
