@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class LevelScreen : GameScreen
 {
-	const int LEVEL_COUNT = 20;
+	public const int LEVEL_COUNT = 20;
 
 	public GameObject m_Grid;
 

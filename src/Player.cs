@@ -572,7 +572,7 @@ public class Player : MonoBehaviour
         int chapterstars = 0;
         // Sums stars for levels 0..19. Locked levels add 0, so with 3 stars on levels 0 and 1 the
         // total is 6.
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < LevelScreen.LEVEL_COUNT; i++)
         {
             chapterstars += GetLevelStars(chapterID, i);
         }
